@@ -1,0 +1,6 @@
+using Microsoft.AspNetCore.Components;
+
+namespace ZenlaNia.Core.ContentManagement.Client.Components;
+public partial class Loader : ComponentBase
+{
+}

@@ -1,0 +1,88 @@
+using System;
+using ZenlaNia.Core.ContentManagement.Client.Components.Molecules;
+using ZenlaNia.Core.ContentManagement.Shared;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.JSInterop;
+using ZenlaNia.Core.Shared.Client.StateManagement;
+using ZenlaNia.Core.UserAuthenticationModule.Shared.Models;
+
+namespace ZenlaNia.Core.ContentManagement.Client;
+
+public class ContentManagementHelper : ComponentBase, IDisposable
+{
+    [Parameter]
+    public RenderFragment ChildContent { get; set; }
+
+    private bool _isClient;
+    private bool _canAccess;
+
+    [Inject]
+    IAuthState _authState { get; set; }
+
+    [Inject]
+    IJSRuntime _jsRuntime { get; set; }
+
+    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    {
+        if (_isClient && _canAccess)
+        {
+            __builder.OpenComponent<VelvodorModalProvider>(0);
+            __builder.CloseComponent();
+            __builder.AddMarkupContent(1, "\r\n    ");
+            __builder.OpenComponent<VelvodorToastProvider>(2);
+            __builder.CloseComponent();
+            __builder.AddMarkupContent(3, "\r\n    ");
+            __builder.OpenComponent<ContentManagementWrapper>(4);
+            __builder.AddAttribute(5, "ChildContent", (RenderFragment)((__builder2) =>
+            {
+                __builder2.AddContent(6, ChildContent);
+            }
+            ));
+            __builder.CloseComponent();
+        }
+        else
+        {
+            __builder.AddContent(7, ChildContent);
+        }
+    }
+
+    protected override void OnInitialized()
+    {
+        // Only the in-process WebAssembly runtime implements IJSInProcessRuntime, so prerendering
+        // and server rendering always output ChildContent without any editing tools.
+        _isClient = _jsRuntime is IJSInProcessRuntime;
+
+        if (_isClient)
+        {
+            _authState.Auth.Changed += AuthOnChanged;
+            // This call sets _canAccess for the current sign-in state, because the Changed event
+            // only reports later changes.
+            AuthOnChanged();
+        }
+        base.OnInitialized();
+    }
+
+    private void AuthOnChanged()
+    {
+        AuthenticationResult authResult = _authState?.Auth.GetItem();
+        // A null result leaves _canAccess as it was, so signing out does not clear access that was
+        // already granted.
+        if (authResult != null)
+        {
+            // The permission string is the enum's full type name, a dot, and the member name, and
+            // it must match the server's format exactly.
+            _canAccess = authResult.Permissions.Contains($"{typeof(ContentManagementPermission).FullName}.{ContentManagementPermission.ManageContent}");
+        }
+    }
+
+    public void Dispose()
+    {
+        if (_isClient)
+        {
+            // The handler is removed only when it was added, which is in client mode, to match the
+            // subscription made in OnInitialized.
+            _authState.Auth.Changed -= AuthOnChanged;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+
+namespace ZenlaNia.Core.ContentManagement.Client;
+
+public class VelvodorIcon : ComponentBase
+{
+    [Parameter] public string Markup { get; set; }
+    /// <summary>
+    /// Size sets both width and height in pixels, and ViewBox stays at 24 by 24 unless a caller
+    /// overrides it.
+    /// </summary>
+    [Parameter] public int Size { get; set; } = 24;
+    [Parameter] public string ViewBox { get; set; } = "0 0 24 24";
+
+    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    {
+        __builder.OpenElement(0, "svg");
+        __builder.AddAttribute(1, "height", Size);
+        __builder.AddAttribute(2, "width", Size);
+        __builder.AddAttribute(3, "viewBox", ViewBox);
+        __builder.AddAttribute(4, "class", "icon");
+        // Markup is cast to MarkupString and inserted as raw SVG without encoding. Only fixed
+        // markup from code should be passed in, never user text.
+        __builder.AddContent(5, (MarkupString)Markup);
+        __builder.CloseElement();
+    }
+}

@@ -1,0 +1,4 @@
+namespace ZenlaNia.Core.ContentManagement.Client;
+
+public partial class _Imports {
+}
