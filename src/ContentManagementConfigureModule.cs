@@ -55,9 +55,10 @@ public class ContentManagementConfigureModule : IClientConfigureModule
         builder.Services.AddScoped<IRenderPropertyHandler, ImagePropertyHandler>();
         builder.Services.AddScoped<IRenderPropertyHandler, MultiValuePropertyHandler>();
 
-        // BasicCarousel is the only ILayoutContainer registered here, and further containers can
-        // be added the same way.
+        // Each ILayoutContainer registered here is offered as a container type, and further
+        // containers can be added the same way.
         builder.Services.AddScoped<ILayoutContainer, BasicCarousel>();
+        builder.Services.AddScoped<ILayoutContainer, CustomStyles>();
 
         // The footer handler is registered behind its interface, and DataSourcePropertyHandler is
         // registered as its own concrete type, so the two are resolved separately.

@@ -553,7 +553,7 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts
             _contentManagementEditingService!.EditingContextChanged.Invoke(this, new ActiveEditingContext
             {
                 Context = holder,
-                EditingContext = Shared.Events.EditorType.ContentSlot, Key = item.Id,
+                EditingContext = Shared.Events.EditorType.ContentSlotHolder, Key = item.Id,
             });
         }
 
@@ -566,7 +566,7 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts
             _contentManagementEditingService!.EditingContextChanged.Invoke(this, new ActiveEditingContext
             {
                 Context = container,
-                EditingContext = Shared.Events.EditorType.Container,
+                EditingContext = Shared.Events.EditorType.Component,
                 Key = container.Id,
             });
         }

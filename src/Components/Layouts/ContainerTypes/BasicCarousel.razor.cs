@@ -39,6 +39,19 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts.ContainerTyp
             _configuration = new BasicCarouselConfiguration { Duration = 3 };
         }
 
+        [Parameter] public List<Item> Items { get; set; }
+
+        /// <summary>
+        /// The container's settings as JSON.
+        /// </summary>
+        [Parameter] public string Configuration { get; set; }
+
+        [Inject] private Microsoft.JSInterop.IJSRuntime _runtime { get; set; }
+
+        private System.Timers.Timer _timer;
+        private int _activeIndex;
+        private BasicCarouselConfiguration _configuration;
+
         /// <summary>
         /// Reads Items at the current index, so BuildRenderTree needs at least one item and
         /// _activeIndex kept within Items.Count.
@@ -95,13 +108,13 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts.ContainerTyp
                 new ComponentProperty
                 {
                     Name = "Duration",
-                    Type = PropertyType.Common,
-                    ValueType = PropertyValueType.Number
+                    Type = PropertyType.Property,
+                    ValueType = PropertyValueType.Int32
                 },
                 new ComponentProperty
                 {
                     Name = "HideArrowButtons",
-                    Type = PropertyType.Common,
+                    Type = PropertyType.Property,
                     ValueType = PropertyValueType.Boolean,
                 }
             };

@@ -17,6 +17,10 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts.ContainerTyp
         public class CustomStyleConfiguration 
         {}
 
+        [Parameter] public List<Item> Items { get; set; }
+
+        [Parameter] public string Configuration { get; set; }
+
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.AddMarkupContent(0, "<h3>CustomStyles</h3>\r\n\r\n\r\n<style></style>");
@@ -35,8 +39,8 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts.ContainerTyp
                 new ComponentProperty
                 {
                     Name = "Style",
-                    ValueType = PropertyValueType.Text,
-                    Type = PropertyType.Common,
+                    ValueType = PropertyValueType.String,
+                    Type = PropertyType.Property,
                     Attributes = new System.Collections.Generic.Dictionary<string,string>
                     {
                         { "textarea", "true" }

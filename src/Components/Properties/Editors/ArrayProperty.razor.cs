@@ -157,7 +157,7 @@ public class ArrayProperty : ComponentBase
                 {
                     Name = Property.ArrayItemName,
                     ArrayItemName = Property.ArrayItemName,
-                    Type = PropertyType.Single,
+                    Type = PropertyType.Property,
                     ValueType = Property.ValueType,
                     Values = Property.Values
                 };
@@ -264,14 +264,14 @@ public class ArrayProperty : ComponentBase
     }
 
     /// <summary>
-    /// Starting value for a new single entry by value type; Number gives a boxed int 0, and any
+    /// Starting value for a new single entry by value type; Int32 gives a boxed int 0, and any
     /// type not listed falls back to a bare object.
     /// </summary>
     private object GetDefaultValue()
     {
         switch (Property.ValueType)
         {
-            case PropertyValueType.Number:
+            case PropertyValueType.Int32:
                 return 0;
             case PropertyValueType.Byte:
                 return (byte)0;

@@ -12,7 +12,7 @@ public class BooleanPropertyHandler : IRenderPropertyHandler
 {
     public bool CanRender(ComponentProperty property)
     {
-        return property.ValueType == PropertyValueType.Bool && property.Type == PropertyType.Property;
+        return property.ValueType == PropertyValueType.Boolean && property.Type == PropertyType.Property;
     }
     
     public RenderFragment Render(ComponentProperty property, object value, Func<object?> getValue, Action<object?> setValue)

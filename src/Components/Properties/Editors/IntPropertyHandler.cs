@@ -12,7 +12,7 @@ public class IntPropertyHandler : IRenderPropertyHandler
 {
     public bool CanRender(ComponentProperty property)
     {
-        return property.ValueType == PropertyValueType.Int && property.Type == PropertyType.Property;
+        return property.ValueType == PropertyValueType.Int32 && property.Type == PropertyType.Property;
     }
     
     public RenderFragment Render(ComponentProperty property, object value, Func<object?> getValue, Action<object?> setValue)

@@ -14,7 +14,7 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Properties.Editors;
 public class MultiValuePropertyHandler : IRenderPropertyHandler
 {
     public bool CanRender(ComponentProperty property) =>
-        property.Type == PropertyType.Value && property.Values != null &&
+        property.Type == PropertyType.Property && property.Values != null &&
         property.Values.Any();
 
     public RenderFragment Render(ComponentProperty property, object? value,

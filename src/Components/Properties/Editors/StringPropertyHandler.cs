@@ -10,11 +10,11 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Properties.Editors;
 public class StringPropertyHandler : IRenderPropertyHandler
 {
     /// <summary>
-    /// Both the value type and the property type must be Value. Otherwise another handler renders
-    /// the setting.
+    /// The value type must be String and the property type Property. Otherwise another handler
+    /// renders the setting.
     /// </summary>
     public bool CanRender(ComponentProperty property) =>
-        property.ValueType == PropertyValueType.Value && property.Type == PropertyType.Value;
+        property.ValueType == PropertyValueType.String && property.Type == PropertyType.Property;
 
     public RenderFragment Render(ComponentProperty property, object? value,
         Func<object?> getValue, Action<object?> setValue)
