@@ -17,7 +17,7 @@ public static class TestHost
         var context = new BunitContext();
         context.JSInterop.Mode = JSRuntimeMode.Loose;
         context.AddBunitPersistentComponentState();
-        context.AddAuthorization();
+        context.AddAuthorization().SetAuthorized("editor");
         context.Services.AddSingleton(httpClient ?? new HttpClient { BaseAddress = new Uri("http://localhost/") });
         context.Services.AddSingleton<IAuthState, AuthState>();
         context.Services.AddScoped<IImagesManagementApi, ImagesManagementApiClient>();

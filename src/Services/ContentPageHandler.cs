@@ -129,13 +129,14 @@ public class ContentPageHandler {
 	TaskCompletionSource<ContentPageResponse> Throttle(int interval, Action action) {
 		cts.Cancel();
 		cts = new CancellationTokenSource();
+		var token = cts.Token;
 		var now = DateTime.Now;
 		if((now.Subtract(_cutOffTime).TotalMilliseconds < interval)) {
 			interval = interval - (int)(now.Subtract(_cutOffTime).TotalMilliseconds);
 		}
 
 		Task.Run(async () => {
-			await Task.Delay(interval, cts.Token);
+			await Task.Delay(interval, token);
 			if(!_request.TraderLayoutScopes.Any() && !_request.ContentSlotScopes.Any() && !_request.TraderComponentScopes.Any()) {
 				return;
 			}
