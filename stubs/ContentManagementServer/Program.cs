@@ -8,8 +8,12 @@ using ZenlaNia.Core.ImagesModule.Models;
 using ZenlaNia.Core.UserAuthenticationModule.Shared.Models;
 
 var builder = WebApplication.CreateBuilder(args);
+// The example app and the module's assets are served from the build output in any environment.
+builder.WebHost.UseStaticWebAssets();
 var store = ContentStore.Load(Path.Combine(builder.Environment.ContentRootPath, builder.Configuration["SeedFile"] ?? "seed.json"));
 var app = builder.Build();
+app.UseBlazorFrameworkFiles();
+app.UseStaticFiles();
 
 // The signed-in user; the ManageContent setting decides whether it may edit.
 app.MapGet("/api/auth/me", () => new AuthenticationResult
@@ -102,6 +106,8 @@ images.MapGet("/albums/{id}/images", (string id, int skip, int take) =>
 app.MapGet("/images/{id}", (string id) => Results.Text(
     "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"300\" height=\"200\"><rect width=\"300\" height=\"200\" fill=\"#ddd\"/></svg>",
     "image/svg+xml"));
+
+app.MapFallbackToFile("index.html");
 
 app.Run();
 
