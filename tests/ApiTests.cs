@@ -12,7 +12,7 @@ public class ApiTests
     [Fact]
     public async Task Saved_layouts_and_slots_read_back_and_missing_ones_are_null()
     {
-        using var server = new TestServer();
+        var server = new TestServer();
         var api = new ContentManagementApiClient(server.CreateClient());
 
         var configuration = await api.GetLayoutConfiguration("home");
@@ -31,7 +31,7 @@ public class ApiTests
     [Fact]
     public async Task Content_page_answers_a_layout_a_component_and_a_slot_in_one_batch()
     {
-        using var server = new TestServer();
+        var server = new TestServer();
         var guestApi = new ContentManagementGuestApiClient(server.CreateClient());
 
         var page = await guestApi.GetContentPage(new ContentPageRequest
@@ -51,7 +51,7 @@ public class ApiTests
     [Fact]
     public async Task Render_services_called_together_share_one_content_page_request()
     {
-        using var server = new TestServer();
+        var server = new TestServer();
         using var context = TestHost.Create(server.CreateClient());
 
         var layout = context.Services.GetRequiredService<IRenderTraderLayoutService>().Get("home");

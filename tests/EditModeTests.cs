@@ -71,7 +71,7 @@ public class EditModeTests
     [Fact]
     public void Library_lists_server_components_by_category_then_the_native_ones()
     {
-        using var server = new TestServer();
+        var server = new TestServer();
         using var context = TestHost.Create(server.CreateClient());
         context.Services.AddScoped<ILayoutComponent, RenderTests.Greeting>();
 

@@ -63,9 +63,5 @@ public sealed class EditorSession : IDisposable
 
     public void Tab(int index) => Page.FindAll(".cm-tabs__tab")[index].Click();
 
-    public void Dispose()
-    {
-        Context.Dispose();
-        Server.Dispose();
-    }
+    public void Dispose() => Context.Dispose();
 }

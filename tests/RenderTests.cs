@@ -31,7 +31,7 @@ public class RenderTests
     [Fact]
     public async Task Slot_renders_its_template_with_the_saved_values_and_reloads_new_ones()
     {
-        using var server = new TestServer();
+        var server = new TestServer();
         using var context = TestHost.Create(server.CreateClient());
 
         var slot = context.Render<ContentSlot>(p => p.Add(s => s.Scope, "promotion").Add(s => s.Key, "promo-1"));
@@ -49,7 +49,7 @@ public class RenderTests
     [Fact]
     public async Task Native_slot_renders_its_component_with_the_slot_values()
     {
-        using var server = new TestServer();
+        var server = new TestServer();
         using var context = TestHost.Create(server.CreateClient());
         context.Services.AddScoped<ILayoutComponent, Greeting>();
         await context.Services.GetRequiredService<IContentManagementApi>().SaveContentSlot(new ContentSlotData { Id = "greeting-1", Configuration = """{"Text":"Hello"}""" });
@@ -62,7 +62,7 @@ public class RenderTests
     [Fact]
     public void Layout_renders_its_rows_and_the_carousel_steps_through_its_items_both_ways()
     {
-        using var server = new TestServer();
+        var server = new TestServer();
         using var context = TestHost.Create(server.CreateClient());
 
         var layout = context.Render<TraderLayout>(p => p.Add(l => l.Scope, "home"));
@@ -83,7 +83,7 @@ public class RenderTests
     [Fact]
     public void In_edit_mode_a_slot_click_opens_its_properties_and_the_layout_opens_in_the_editor()
     {
-        using var server = new TestServer();
+        var server = new TestServer();
         using var context = TestHost.Create(server.CreateClient());
         var wrapper = context.Render<ContentManagementWrapper>(p => p.AddChildContent(b =>
         {
