@@ -49,17 +49,23 @@ public sealed class EditorSession : IDisposable
             Page.Find(".cm-engagement button").Click();
             Page.WaitForAssertion(() => Assert.Contains("(c) Example Shop", Page.Markup));
         }
+        Server.Settle();
     }
 
     public void OpenLayoutEditor()
     {
         Page.WaitForElement(".trader-layout__edit button").Click();
         Page.WaitForAssertion(() => Assert.Equal(3, Rows.Count));
+        Server.Settle();
     }
 
     public IReadOnlyList<IRenderedComponent<LayoutRowEditor>> Rows => Page.FindComponents<LayoutRowEditor>();
 
-    public IElement Element(string selector, string text) => Page.WaitForElements(selector).First(e => e.TextContent.Contains(text));
+    public IElement Element(string selector, string text)
+    {
+        Page.WaitForAssertion(() => Assert.Contains(Page.FindAll(selector), e => e.TextContent.Contains(text)));
+        return Page.FindAll(selector).First(e => e.TextContent.Contains(text));
+    }
 
     public void Tab(int index) => Page.FindAll(".cm-tabs__tab")[index].Click();
 

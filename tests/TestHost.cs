@@ -5,6 +5,10 @@ using ZenlaNia.Core.ImagesModule.Shared;
 using ZenlaNia.Core.Shared.Client.StateManagement;
 using ZenlaNia.Core.Shared.ClientModuleConfiguration;
 
+// The content-page batches run on the thread pool beside the renderer; one test at a time keeps
+// their timing close to the browser's single thread.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ZenlaNia.Core.ContentManagement.Client.Tests;
 
 /// <summary>
@@ -14,6 +18,8 @@ public static class TestHost
 {
     public static BunitContext Create(HttpClient httpClient = null)
     {
+        // A fresh in-process server answers its first request slowly.
+        BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(5);
         var context = new BunitContext();
         context.JSInterop.Mode = JSRuntimeMode.Loose;
         context.AddBunitPersistentComponentState();

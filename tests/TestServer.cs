@@ -11,17 +11,34 @@ public sealed class TestServer
 {
     private readonly WebApplicationFactory<Program> _factory = new();
 
+    private int _inFlight;
+    private DateTime _lastActivity = DateTime.Now;
+
     public int ContentPageRequests { get; private set; }
+
+    /// <summary>
+    /// Waits until no request has been in flight for a while, so that the components have loaded.
+    /// </summary>
+    public void Settle() => SpinWait.SpinUntil(() => _inFlight == 0 && DateTime.Now - _lastActivity > TimeSpan.FromMilliseconds(150), TimeSpan.FromSeconds(5));
 
     public HttpClient CreateClient() => _factory.CreateDefaultClient(new Counter(this));
 
     private class Counter(TestServer server) : DelegatingHandler
     {
-        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
+            Interlocked.Increment(ref server._inFlight);
             if (request.RequestUri!.AbsolutePath.EndsWith("/content-page"))
                 server.ContentPageRequests++;
-            return base.SendAsync(request, cancellationToken);
+            try
+            {
+                return await base.SendAsync(request, cancellationToken);
+            }
+            finally
+            {
+                server._lastActivity = DateTime.Now;
+                Interlocked.Decrement(ref server._inFlight);
+            }
         }
     }
 }
