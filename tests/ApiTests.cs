@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
+using ZenlaNia.Core.ContentManagement.Client.Services;
 using ZenlaNia.Core.ContentManagement.Shared;
 using ZenlaNia.Core.ContentManagement.Shared.Clients;
 using ZenlaNia.Core.ContentManagement.Shared.Models;
@@ -66,5 +67,36 @@ public class ApiTests
         // Cached: no further request.
         await context.Services.GetRequiredService<IRenderContentSlotService>().Get("hero-1");
         Assert.Equal(1, server.ContentPageRequests);
+    }
+
+    /// <summary>Answers each content page when the test says so.</summary>
+    private class HeldGuestApi : IContentManagementGuestApi
+    {
+        public List<TaskCompletionSource<ContentPageResponse>> Pending { get; } = new();
+
+        public Task<ContentPageResponse> GetContentPage(ContentPageRequest request)
+        {
+            var answer = new TaskCompletionSource<ContentPageResponse>();
+            lock (Pending)
+                Pending.Add(answer);
+            return answer.Task;
+        }
+    }
+
+    [Fact]
+    public async Task A_batch_sent_while_another_is_in_flight_answers_its_own_callers()
+    {
+        var api = new HeldGuestApi();
+        var handler = new ContentPageHandler(api);
+
+        var first = handler.GetContentSlot("a");
+        Assert.True(SpinWait.SpinUntil(() => api.Pending.Count == 1, TimeSpan.FromSeconds(5)));
+        var second = handler.GetContentSlot("b");
+        Assert.True(SpinWait.SpinUntil(() => api.Pending.Count == 2, TimeSpan.FromSeconds(5)));
+        api.Pending[0].SetResult(new ContentPageResponse { ContentSlots = { ["a"] = "A" } });
+        api.Pending[1].SetResult(new ContentPageResponse { ContentSlots = { ["b"] = "B" } });
+
+        Assert.Equal("A", await first.WaitAsync(TimeSpan.FromSeconds(5)));
+        Assert.Equal("B", await second.WaitAsync(TimeSpan.FromSeconds(5)));
     }
 }

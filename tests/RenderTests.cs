@@ -83,30 +83,18 @@ public class RenderTests
     [Fact]
     public void In_edit_mode_a_slot_click_opens_its_properties_and_the_layout_opens_in_the_editor()
     {
-        var server = new TestServer();
-        using var context = TestHost.Create(server.CreateClient());
-        var wrapper = context.Render<ContentManagementWrapper>(p => p.AddChildContent(b =>
-        {
-            b.OpenComponent<TraderLayout>(0);
-            b.AddAttribute(1, "Scope", "home");
-            b.CloseComponent();
-            b.OpenComponent<ContentSlot>(2);
-            b.AddAttribute(3, "Scope", "footer");
-            b.CloseComponent();
-        }));
+        using var session = new EditorSession();
+        var page = session.Page;
 
-        wrapper.Find(".cm-engagement button").Click();
-        wrapper.WaitForAssertion(() => Assert.Contains("(c) Example Shop", wrapper.Markup));
-        wrapper.Find(".content-slot--editable:has(hr)").Click();
-        wrapper.WaitForAssertion(() => wrapper.FindComponent<PropertiesEditor>().Find("input.velvodor-property__input"));
-        Assert.Equal("footer", wrapper.FindComponent<PropertiesEditor>().Instance.ContentSlot.ContentKey);
+        page.Find(".content-slot--editable:has(hr)").Click();
+        page.WaitForAssertion(() => page.FindComponent<PropertiesEditor>().Find("input.velvodor-property__input"));
+        Assert.Equal("footer", page.FindComponent<PropertiesEditor>().Instance.ContentSlot.ContentKey);
 
-        wrapper.Find(".trader-layout__edit button").Click();
-        wrapper.WaitForAssertion(() => Assert.Equal(3, wrapper.FindComponents<LayoutRowEditor>().Count));
-        Assert.Empty(wrapper.FindAll(".trader-layout"));
+        session.OpenLayoutEditor();
+        Assert.Empty(page.FindAll(".trader-layout"));
 
-        wrapper.Find(".layout-editor-view__button button").Click();
-        wrapper.WaitForAssertion(() => Assert.Equal(2, wrapper.FindAll(".trader-layout__row").Count));
-        Assert.Empty(wrapper.FindComponents<LayoutEditorView>());
+        page.Find(".layout-editor-view__button button").Click();
+        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll(".trader-layout__row").Count));
+        Assert.Empty(page.FindComponents<LayoutEditorView>());
     }
 }

@@ -89,6 +89,7 @@ public class ContentPageHandler {
 			return;
 		}
 		var request = _request;
+		var inProgress = _inProgress;
 		_request = new ContentPageRequest();
 		var result = await _contentManagementGuestApi.GetContentPage(request);
 			
@@ -116,7 +117,7 @@ public class ContentPageHandler {
 			}
 		}
 			
-		_inProgress.SetResult(result);
+		inProgress.SetResult(result);
 		_inProgress = null;
 	}
 	
