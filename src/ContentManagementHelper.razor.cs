@@ -66,14 +66,16 @@ public class ContentManagementHelper : ComponentBase, IDisposable
     private void AuthOnChanged()
     {
         AuthenticationResult authResult = _authState?.Auth.GetItem();
-        // A null result leaves _canAccess as it was, so signing out does not clear access that was
-        // already granted.
+        // A null result, such as after signing out, takes the access away.
+        _canAccess = false;
         if (authResult != null)
         {
             // The permission string is the enum's full type name, a dot, and the member name, and
             // it must match the server's format exactly.
             _canAccess = authResult.Permissions.Contains($"{typeof(ContentManagementPermission).FullName}.{ContentManagementPermission.ManageContent}");
         }
+        // The change may come after the first render, so the tools are shown or hidden at once.
+        InvokeAsync(StateHasChanged);
     }
 
     public void Dispose()

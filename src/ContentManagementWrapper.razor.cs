@@ -145,7 +145,7 @@ public partial class ContentManagementWrapper : ComponentBase, IDisposable
     /// The pending list is replaced only after SaveConfiguration completes, so a save that throws
     /// keeps the updates and Close still asks for confirmation.
     /// </summary>
-    private async void Save()
+    private async Task Save()
     {
         await _traderLayoutEditorService.SaveConfiguration();
         _toastService.Open(new VelvodorToastRequest

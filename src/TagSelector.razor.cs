@@ -41,9 +41,13 @@ public partial class TagSelector<TValue> {
 
 	private async void OnSearch(string term) {
 		_searchTerm = term;
-		// Each keystroke starts its own search. Results are shown from whichever call finishes
-		// last, so an older term can overwrite a newer one.
-		_results = await Search(_searchTerm);
+		// Each keystroke starts its own search. Results of an older term that finish late are
+		// dropped, so the shown results match the current term.
+		var results = await Search(term);
+		if(term != _searchTerm) {
+			return;
+		}
+		_results = results;
 		StateHasChanged();
 	}
 

@@ -84,7 +84,7 @@ public class ApiTests
     }
 
     [Fact]
-    public async Task A_batch_sent_while_another_is_in_flight_answers_its_own_callers()
+    public async Task A_batch_sent_while_another_is_in_flight_answers_its_own_callers_and_a_failed_one_throws_to_them()
     {
         var api = new HeldGuestApi();
         var handler = new ContentPageHandler(api);
@@ -98,5 +98,10 @@ public class ApiTests
 
         Assert.Equal("A", await first.WaitAsync(TimeSpan.FromSeconds(5)));
         Assert.Equal("B", await second.WaitAsync(TimeSpan.FromSeconds(5)));
+
+        var failed = handler.GetContentSlot("c");
+        Assert.True(SpinWait.SpinUntil(() => api.Pending.Count == 3, TimeSpan.FromSeconds(5)));
+        api.Pending[2].SetException(new HttpRequestException("unreachable"));
+        await Assert.ThrowsAsync<HttpRequestException>(() => failed.WaitAsync(TimeSpan.FromSeconds(5)));
     }
 }

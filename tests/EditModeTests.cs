@@ -27,14 +27,13 @@ public class EditModeTests
         // A later sign-in with the permission brings the tools.
         var auth = session.Context.Services.GetRequiredService<IAuthState>().Auth;
         page.InvokeAsync(() => auth.SetItem(new AuthenticationResult { Permissions = { EditorSession.ManageContent } }));
-        page.Render();
-        Assert.Equal(2, page.FindAll("[data-context]").Count);
+        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("[data-context]").Count));
         page.Find(".cm-engagement button");
 
-        // Signing out leaves the access already granted.
+        // Signing out takes the tools away.
         page.InvokeAsync(() => auth.SetItem(null));
-        page.Render();
-        page.Find(".cm-engagement button");
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll("[data-context], .cm-engagement")));
+        Assert.Contains("Welcome", page.Markup);
     }
 
     [Fact]
@@ -65,7 +64,12 @@ public class EditModeTests
         page.Find(".cm-header__actions button").Click();
         session.Element(".velvodor-modal__actions button", "Okay").Click();
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".content-management-wrapper")));
-        page.Find(".cm-engagement button");
+
+        // A save that fails reaches the click handler.
+        page.Find(".cm-engagement button").Click();
+        session.OpenLayoutEditor();
+        session.Server.Unreachable = true;
+        await Assert.ThrowsAsync<HttpRequestException>(() => session.Element(".cm-header__actions button", "Save").ClickAsync(new()));
     }
 
     [Fact]
@@ -125,6 +129,11 @@ public class EditModeTests
         var clicked = Open(new ModalRequest(typeof(Retitle), "Open"));
         provider.Find(".velvodor-modal").Click();
         Assert.True((await clicked).Cancelled);
+        // A modal opened while the closed one fades out stays open and answers its caller.
+        var next = Open(new ModalRequest(typeof(Retitle), "Next"));
+        await Task.Delay(400);
+        provider.Find(".velvodor-modal__close").Click();
+        Assert.True((await next.WaitAsync(TimeSpan.FromSeconds(5))).Cancelled);
 
         var toasts = context.Render<VelvodorToastProvider>();
         await toasts.InvokeAsync(() => context.Services.GetRequiredService<IVelvodorToastService>().Open(new VelvodorToastRequest { Title = "CMS", Content = "<b>Saved</b>", Duration = 100 }));

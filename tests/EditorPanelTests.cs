@@ -70,9 +70,12 @@ public class EditorPanelTests
         Assert.Equal((typeof(BasicCarousel).FullName, """{"Duration":7,"HideArrowButtons":true}"""), (container.Default.Type, container.Default.Configuration));
         Assert.Equal("Container configuration changed.", session.Updates.Last().Message);
 
-        // Another type starts from an empty model; opening the container again shows its saved settings.
+        // Another type starts from an empty model; back on the saved type, its settings return,
+        // and opening the container again shows them too.
         editor.Find("select").Change(typeof(CustomStyles).FullName);
         Assert.Null(editor.Find("textarea").GetAttribute("value"));
+        editor.Find("select").Change(typeof(BasicCarousel).FullName);
+        Assert.Equal("7", editor.Find("input[type=number]").GetAttribute("value"));
         page.FindAll(".editor-container")[1].Click();
         Assert.Empty(editor.FindAll("input[type=number]"));
         page.FindAll(".editor-container")[0].Click();
@@ -104,6 +107,10 @@ public class EditorPanelTests
         editor.FindAll(".velvodor-single")[1].QuerySelectorAll(".velvodor-array__actions button")[2].Click();
 
         Assert.Equal("""{"Headline":"Spring sale","Discount":25,"EndsAt":"2031-01-02T03:04:00","Tags":["sale","new"]}""", await SaveAndRead(session, editor));
+
+        // A save that fails reaches the click handler.
+        session.Server.Unreachable = true;
+        await Assert.ThrowsAsync<HttpRequestException>(() => editor.FindAll("button.velvodor-button").Last().ClickAsync(new()));
     }
 
     [Fact]

@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 using ZenlaNia.Core.ContentManagement.Client.Components.Layouts;
+using ZenlaNia.Core.ContentManagement.Client.Components.Layouts.ContainerTypes;
 using ZenlaNia.Core.ContentManagement.Client.Components.Properties;
 using ZenlaNia.Core.ContentManagement.Shared;
 using ZenlaNia.Core.ContentManagement.Shared.Components.Content;
@@ -78,6 +79,10 @@ public class RenderTests
         layout.WaitForAssertion(() => Assert.Contains("Why us", layout.Find(".velvodor-basic-carousel").TextContent));
         layout.FindAll(".velvodor-basic-carousel__arrow")[0].Click();
         layout.WaitForAssertion(() => Assert.Contains("Bundle deal", layout.Find(".velvodor-basic-carousel").TextContent));
+
+        // A carousel with no items shows its arrows and nothing else.
+        var empty = context.Render<BasicCarousel>(p => p.Add(c => c.Items, new List<Item>()));
+        Assert.Empty(empty.FindAll(".content-slot"));
     }
 
     [Fact]

@@ -16,6 +16,9 @@ public sealed class TestServer
 
     public int ContentPageRequests { get; private set; }
 
+    /// <summary>While set, every request fails as if the server could not be reached.</summary>
+    public bool Unreachable { get; set; }
+
     /// <summary>
     /// Waits until no request has been in flight for a while, so that the components have loaded.
     /// </summary>
@@ -27,6 +30,8 @@ public sealed class TestServer
     {
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
+            if (server.Unreachable)
+                throw new HttpRequestException("The server cannot be reached.");
             Interlocked.Increment(ref server._inFlight);
             if (request.RequestUri!.AbsolutePath.EndsWith("/content-page"))
                 server.ContentPageRequests++;

@@ -91,7 +91,14 @@ public class ContentPageHandler {
 		var request = _request;
 		var inProgress = _inProgress;
 		_request = new ContentPageRequest();
-		var result = await _contentManagementGuestApi.GetContentPage(request);
+		ContentPageResponse result;
+		try {
+			result = await _contentManagementGuestApi.GetContentPage(request);
+		} catch(Exception exception) {
+			// The batch's callers get the failure instead of waiting for ever.
+			inProgress.SetException(exception);
+			return;
+		}
 			
 		foreach(var layout in result.Layouts) {
 			if(_layoutConfiguration.ContainsKey(layout.Key)) {

@@ -182,6 +182,7 @@ public class LayoutEditorView : ComponentBase, IDisposable
     public void Dispose()
     {
         _layoutEditorService.LayoutConfigurationChanged -= LayoutConfigurationChanged;
+        _script?.DisposeAsync();
     }
 
     /// <summary>

@@ -34,10 +34,9 @@ public class LayoutLibrary : ComponentBase
     private IContentManagementApi _contentManagementApi { get; set; }
 
     /// <summary>
-    /// This starts as an empty dictionary and is never set to null here, so the loading branch
-    /// below is not reached. While the fetch runs, the empty-library message shows.
+    /// This stays null while the fetch runs, so the loading branch below shows until then.
     /// </summary>
-    private Dictionary<string, List<LibraryComponent>> _components = new();
+    private Dictionary<string, List<LibraryComponent>> _components;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -131,6 +130,7 @@ public class LayoutLibrary : ComponentBase
     protected override async Task OnInitializedAsync()
     {
         var components = await _contentManagementApi.GetLibrary();
+        _components = new();
 
         // Items are grouped by Category in arrival order. A component whose Category is null would
         // make the dictionary lookup throw.

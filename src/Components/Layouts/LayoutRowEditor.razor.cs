@@ -980,6 +980,7 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts
             // disposal.
             _contentManagementEditingService!.KeyUpdated -= KeyUpdated;
             _contentManagementEditingService.EditingContextChanged -= EditingContextChanged;
+            _reference?.DisposeAsync();
         }
 
         #endregion

@@ -122,8 +122,11 @@ public class VelvodorModalProvider : ComponentBase, IDisposable
     private async void RemoveModal()
     {
         // For 200 ms the modal stays rendered with Dismissing true, so it can animate out before
-        // its state is cleared.
+        // its state is cleared. A modal requested in the meantime brings its own source and stays.
+        var source = _source;
         await Task.Delay(200);
+        if (_source != source)
+            return;
         _request      = null;
         _source       = null;
         _instance     = null;

@@ -154,18 +154,15 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Properties
             // Saved settings are reloaded only when the requested type equals the stored type.
             // Choosing any other type starts from an empty model, so that type's fields do not
             // show settings left from the previous one.
-            if (!string.IsNullOrWhiteSpace(_container.Configuration) && type == _container.Type)
+            if (!string.IsNullOrWhiteSpace(Container.Default.Configuration) && type == Container.Default.Type)
             {
-                _model = JsonSerializer.Deserialize<System.Dynamic.ExpandoObject>(_container.Configuration, ContentManagementEditingService.Options)!;
+                _model = JsonSerializer.Deserialize<System.Dynamic.ExpandoObject>(Container.Default.Configuration, ContentManagementEditingService.Options)!;
             }
             else
             {
                 _model = new System.Dynamic.ExpandoObject();
             }
 
-            // This runs after the comparison above, so the comparison sees the previous type. On
-            // the first call from OnParametersSet the two are equal, so the saved configuration
-            // loads.
             _container.Type = type;
 
             // This asks for a new render once properties load after the await, since the event

@@ -127,7 +127,7 @@ public class PropertiesEditor : ComponentBase
             builder.CloseComponent();
 
             builder.OpenComponent<VelvodorButton>(30);
-            builder.AddAttribute(31, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, (Action)Save));
+            builder.AddAttribute(31, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, (Func<Task>)Save));
             builder.AddAttribute(32, "ChildContent", (RenderFragment)(childBuilder =>
             {
                 childBuilder.AddContent(33, "Save");
@@ -307,10 +307,9 @@ public class PropertiesEditor : ComponentBase
 
     /// <summary>
     /// The whole model is serialized, and the data source type saved is whatever is currently
-    /// selected. Because this is async void, an exception from the save call is not passed back to
-    /// the click handler.
+    /// selected. An exception from the save call is passed back to the click handler.
     /// </summary>
-    private async void Save()
+    private async Task Save()
     {
         string json = JsonSerializer.Serialize(_model);
 

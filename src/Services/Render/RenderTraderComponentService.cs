@@ -29,9 +29,8 @@ public class RenderTraderComponentService : IRenderTraderComponentService {
 			return _traderComponents[key];
 		}
 
-		// Passes false, so with forceUpdate the handler may still return its own cached copy
-		// rather than refetching.
-		var traderComponent = await _contentPageHandler.GetTraderComponent(key, false);
+		// forceUpdate is passed through so the handler's own cache is bypassed too.
+		var traderComponent = await _contentPageHandler.GetTraderComponent(key, forceUpdate);
 
 		if(_traderComponents.ContainsKey(key)) {
 			_traderComponents[key] = traderComponent;

@@ -53,8 +53,8 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts.ContainerTyp
         private BasicCarouselConfiguration _configuration;
 
         /// <summary>
-        /// Reads Items at the current index, so BuildRenderTree needs at least one item and
-        /// _activeIndex kept within Items.Count.
+        /// Reads Items at the current index, so BuildRenderTree reads it only when there is an
+        /// item, and _activeIndex is kept within Items.Count.
         /// </summary>
         private Item _item {
             get { return Items[_activeIndex]; }
@@ -89,11 +89,14 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts.ContainerTyp
                     builder.CloseElement();
                 }
 
-                builder.OpenComponent<ContentSlot>(14);
-                builder.AddAttribute(15, "Native", _item.Native);
-                builder.AddAttribute(16, "Scope", _item.Scope);
-                builder.AddAttribute(17, "Key", _item.Id);
-                builder.CloseComponent();
+                if (Items != null && Items.Any())
+                {
+                    builder.OpenComponent<ContentSlot>(14);
+                    builder.AddAttribute(15, "Native", _item.Native);
+                    builder.AddAttribute(16, "Scope", _item.Scope);
+                    builder.AddAttribute(17, "Key", _item.Id);
+                    builder.CloseComponent();
+                }
                 builder.CloseElement();
                 return;
             }
@@ -186,8 +189,8 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts.ContainerTyp
 
             // Restarting the timer gives the newly shown item a full interval before the next
             // automatic advance.
-            _timer.Stop();
-            _timer.Start();
+            _timer?.Stop();
+            _timer?.Start();
 
             StateHasChanged();
         }
@@ -201,8 +204,8 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts.ContainerTyp
                 _activeIndex = Items.Count - 1;
             }
 
-            _timer.Stop();
-            _timer.Start();
+            _timer?.Stop();
+            _timer?.Start();
             StateHasChanged();
         }
 
@@ -213,6 +216,7 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts.ContainerTyp
                // Unhooking the handler keeps later ticks from asking this disposed component to
                // re-render.
                _timer.Elapsed -= OnTimer; 
+               _timer.Dispose();
             }
         }
     }
