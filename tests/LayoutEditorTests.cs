@@ -60,6 +60,13 @@ public class LayoutEditorTests
         page.FindAll(".editor-container")[2].Drop();
         page.WaitForAssertion(() => Assert.Equal(new[] { "features-1", "promo-2", "promo-1" }, carousel.Items.Select(i => i.Id)));
         Assert.Equal(new[] { "promo-ended", "promo-pending" }, promo.Items.Select(i => i.Id));
+        // Dropped on an item of another container, it moves there once, before that item.
+        page.FindAll(".layout-item")[5].Drag();
+        page.FindAll(".layout-item")[1].Drop(new DragEventArgs { OffsetX = 10 });
+        // The browser then bubbles the drop to that container, which finds the payload taken.
+        page.FindAll(".editor-container")[1].Drop();
+        page.WaitForAssertion(() => Assert.Equal(new[] { "promo-1", "promo-ended", "promo-pending" }, promo.Items.Select(i => i.Id)));
+        Assert.Equal(new[] { "features-1", "promo-2" }, carousel.Items.Select(i => i.Id));
 
         // The hero container changes places and spans with the carousel.
         var hero = session.Rows[0].Instance.Row.Containers[0];

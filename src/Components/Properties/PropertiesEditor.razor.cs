@@ -227,7 +227,8 @@ public class PropertiesEditor : ComponentBase
     }
     
     /// <summary>
-    /// Does nothing until both configuration and slot data have loaded.
+    /// Does nothing until both configuration and slot data have loaded. A stored data source type
+    /// with no registered handler falls back to the manual entry properties.
     /// </summary>
     private async Task SetupConfiguration()
     {
@@ -247,6 +248,8 @@ public class PropertiesEditor : ComponentBase
                 var handler = _dataSourcePropertyHandler.GetHandler(dataSourceType);
                 if (handler != null)
                     _properties = await handler.CreateProperties(_slotData!.Configuration!, ContentSlot.Scope!);
+                else
+                    _properties = _nativeComponent != null ? await _nativeComponent.GetProperties() : _configuration!.Properties;
             }
             
 
