@@ -51,7 +51,7 @@ public class VelvodorModalProvider : ComponentBase, IDisposable
 
     protected override void OnInitialized()
     {
-        _elevateModalService.ModalRequested += ModalRequested;
+        _modalService.ModalRequested += ModalRequested;
         base.OnInitialized();
     }
 
@@ -112,7 +112,7 @@ public class VelvodorModalProvider : ComponentBase, IDisposable
 
     public void Dispose()
     {
-        _elevateModalService.ModalRequested -= ModalRequested;
+        _modalService.ModalRequested -= ModalRequested;
     }
 
     /// <summary>
@@ -134,6 +134,6 @@ public class VelvodorModalProvider : ComponentBase, IDisposable
         StateHasChanged();
     }
 
-    [global::Microsoft.AspNetCore.Components.InjectAttribute] private NavigationManager _navigationManager { get; set; } = null!;
-    [global::Microsoft.AspNetCore.Components.InjectAttribute] private IVelvodorModalService _elevateModalService { get; set; } = null!;
+    [Inject] private NavigationManager _navigationManager { get; set; } = null!;
+    [Inject] private IVelvodorModalService _modalService { get; set; } = null!;
 }

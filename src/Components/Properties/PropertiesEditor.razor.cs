@@ -323,7 +323,7 @@ public class PropertiesEditor : ComponentBase
         
         // A slot that carries its own service reloads itself; otherwise the render service fetches
         // the slot again with its second argument set to true.
-        if (ContentSlot != null! && ContentSlot.ConentSlotService != null)
+        if (ContentSlot != null! && ContentSlot.ContentSlotService != null)
         {
             ContentSlot.Reload();
         }

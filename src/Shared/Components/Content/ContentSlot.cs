@@ -43,7 +43,7 @@ public class ContentSlot : ComponentBase, IDisposable
     /// <summary>Fixes the slot's data source type.</summary>
     [Parameter] public string? DataSource { get; set; }
 
-    [Inject] public IRenderContentSlotService ConentSlotService { get; set; } = default!;
+    [Inject] public IRenderContentSlotService ContentSlotService { get; set; } = default!;
 
     [Inject] private IRenderTraderComponentService _componentService { get; set; } = default!;
 
@@ -114,7 +114,7 @@ public class ContentSlot : ComponentBase, IDisposable
             return;
 
         // Both are asked for before either is awaited, so they travel in one content-page batch.
-        var data = ConentSlotService.Get(ContentKey, force);
+        var data = ContentSlotService.Get(ContentKey, force);
         var configuration = Native || Scope == null ? null : _componentService.Get(Scope, force);
         _data = await data;
         if (configuration != null)
