@@ -23,27 +23,27 @@ public class ContentManagementHelper : ComponentBase, IDisposable
     [Inject]
     IJSRuntime _jsRuntime { get; set; }
 
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         if (_isClient && _canAccess)
         {
-            __builder.OpenComponent<VelvodorModalProvider>(0);
-            __builder.CloseComponent();
-            __builder.AddMarkupContent(1, "\r\n    ");
-            __builder.OpenComponent<VelvodorToastProvider>(2);
-            __builder.CloseComponent();
-            __builder.AddMarkupContent(3, "\r\n    ");
-            __builder.OpenComponent<ContentManagementWrapper>(4);
-            __builder.AddAttribute(5, "ChildContent", (RenderFragment)((__builder2) =>
+            builder.OpenComponent<VelvodorModalProvider>(0);
+            builder.CloseComponent();
+            builder.AddMarkupContent(1, "\r\n    ");
+            builder.OpenComponent<VelvodorToastProvider>(2);
+            builder.CloseComponent();
+            builder.AddMarkupContent(3, "\r\n    ");
+            builder.OpenComponent<ContentManagementWrapper>(4);
+            builder.AddAttribute(5, "ChildContent", (RenderFragment)(childBuilder =>
             {
-                __builder2.AddContent(6, ChildContent);
+                childBuilder.AddContent(6, ChildContent);
             }
             ));
-            __builder.CloseComponent();
+            builder.CloseComponent();
         }
         else
         {
-            __builder.AddContent(7, ChildContent);
+            builder.AddContent(7, ChildContent);
         }
     }
 

@@ -20,17 +20,17 @@ public class VelvodorButton : ComponentBase
     /// </summary>
     [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> Attributes { get; set; }
 
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        __builder.OpenElement(0, "button");
-        __builder.AddAttribute(1, "class", $"velvodor-button velvodor-button--{Variant.ToCssString()} {(Outlined ? "velvodor-button--outlined" : "")} {(Small ? "velvodor-button--small" : "")}");
-        __builder.AddAttribute(2, "disabled", Disabled);
+        builder.OpenElement(0, "button");
+        builder.AddAttribute(1, "class", $"velvodor-button velvodor-button--{Variant.ToCssString()} {(Outlined ? "velvodor-button--outlined" : "")} {(Small ? "velvodor-button--small" : "")}");
+        builder.AddAttribute(2, "disabled", Disabled);
         if (OnClick.HasDelegate)
         {
-            __builder.AddAttribute(3, "onclick", OnClick);
+            builder.AddAttribute(3, "onclick", OnClick);
         }
-        __builder.AddMultipleAttributes(4, Attributes);
-        __builder.AddContent(5, ChildContent);
-        __builder.CloseElement();
+        builder.AddMultipleAttributes(4, Attributes);
+        builder.AddContent(5, ChildContent);
+        builder.CloseElement();
     }
 }

@@ -13,16 +13,16 @@ public class VelvodorIcon : ComponentBase
     [Parameter] public int Size { get; set; } = 24;
     [Parameter] public string ViewBox { get; set; } = "0 0 24 24";
 
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        __builder.OpenElement(0, "svg");
-        __builder.AddAttribute(1, "height", Size);
-        __builder.AddAttribute(2, "width", Size);
-        __builder.AddAttribute(3, "viewBox", ViewBox);
-        __builder.AddAttribute(4, "class", "icon");
+        builder.OpenElement(0, "svg");
+        builder.AddAttribute(1, "height", Size);
+        builder.AddAttribute(2, "width", Size);
+        builder.AddAttribute(3, "viewBox", ViewBox);
+        builder.AddAttribute(4, "class", "icon");
         // Markup is cast to MarkupString and inserted as raw SVG without encoding. Only fixed
         // markup from code should be passed in, never user text.
-        __builder.AddContent(5, (MarkupString)Markup);
-        __builder.CloseElement();
+        builder.AddContent(5, (MarkupString)Markup);
+        builder.CloseElement();
     }
 }

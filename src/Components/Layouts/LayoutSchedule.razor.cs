@@ -9,21 +9,21 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts;
 /// </summary>
 public class LayoutSchedule : ComponentBase
 {
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        __builder.OpenElement(0, "div");
-        __builder.AddAttribute(1, "class", "layout-schedule");
+        builder.OpenElement(0, "div");
+        builder.AddAttribute(1, "class", "layout-schedule");
         // The b- attribute ties these elements to the component's scoped CSS, so removing it
         // leaves the layout-schedule styles unapplied.
-        __builder.AddAttribute(2, "b-s4bsz3ttzk");
-        __builder.OpenElement(3, "div");
-        __builder.AddAttribute(4, "class", "layout-schedule__loading");
-        __builder.AddAttribute(5, "b-s4bsz3ttzk");
-        __builder.OpenComponent<Loader>(6);
-        __builder.CloseComponent();
-        __builder.AddMarkupContent(7, "\r\n        ");
-        __builder.AddMarkupContent(8, "<span b-s4bsz3ttzk>Loading schedule</span>");
-        __builder.CloseElement();
-        __builder.CloseElement();
+        builder.AddAttribute(2, "b-s4bsz3ttzk");
+        builder.OpenElement(3, "div");
+        builder.AddAttribute(4, "class", "layout-schedule__loading");
+        builder.AddAttribute(5, "b-s4bsz3ttzk");
+        builder.OpenComponent<Loader>(6);
+        builder.CloseComponent();
+        builder.AddMarkupContent(7, "\r\n        ");
+        builder.AddMarkupContent(8, "<span b-s4bsz3ttzk>Loading schedule</span>");
+        builder.CloseElement();
+        builder.CloseElement();
     }
 }

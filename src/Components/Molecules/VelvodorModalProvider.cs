@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.CompilerServices;
 using Microsoft.AspNetCore.Components.Rendering;
 using ZenlaNia.Core.ContentManagement.Shared.Components.Modal;
 
@@ -17,36 +16,36 @@ public class VelvodorModalProvider : ComponentBase, IDisposable
     private bool _dismissing;
     private ModalInstance? _instance;
 
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        __builder.OpenElement(0, "div");
-        __builder.AddAttribute(1, "data-context", "velvodor-modal-provider");
+        builder.OpenElement(0, "div");
+        builder.AddAttribute(1, "data-context", "velvodor-modal-provider");
         // The modal subtree exists only while a request is held, including during the 200 ms
         // dismissal delay.
         if (_request.HasValue)
         {
-            __builder.OpenComponent<CascadingValue<ModalInstance>>(2);
-            __builder.AddAttribute(3, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ModalInstance>(_instance!));
-            __builder.AddAttribute(4, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
-                __builder2.OpenComponent<VelvodorModal>(5);
-                __builder2.AddAttribute(6, "Dismissing", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(_dismissing));
-                __builder2.AddAttribute(7, "ModalInstance", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ModalInstance>(_instance!));
-                __builder2.AddAttribute(8, "ModalRequest", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ModalRequest>(_request.Value));
-                __builder2.AddAttribute(9, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<DynamicComponent>(10);
-                    __builder3.AddAttribute(11, "Type", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Type>(_request.Value.Component));
+            builder.OpenComponent<CascadingValue<ModalInstance>>(2);
+            builder.AddAttribute(3, "Value", _instance!);
+            builder.AddAttribute(4, "ChildContent", (RenderFragment)(childBuilder => {
+                childBuilder.OpenComponent<VelvodorModal>(5);
+                childBuilder.AddAttribute(6, "Dismissing", _dismissing);
+                childBuilder.AddAttribute(7, "ModalInstance", _instance!);
+                childBuilder.AddAttribute(8, "ModalRequest", _request.Value);
+                childBuilder.AddAttribute(9, "ChildContent", (RenderFragment)(innerBuilder => {
+                    innerBuilder.OpenComponent<DynamicComponent>(10);
+                    innerBuilder.AddAttribute(11, "Type", _request.Value.Component);
                     // The cast assumes Parameters is a Dictionary<string, object> at runtime. Any
                     // other implementation throws InvalidCastException during rendering.
-                    __builder3.AddAttribute(12, "Parameters", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<IDictionary<string, object>>((Dictionary<string, object>)_request.Value.Parameters));
-                    __builder3.CloseComponent();
+                    innerBuilder.AddAttribute(12, "Parameters", (Dictionary<string, object>)_request.Value.Parameters);
+                    innerBuilder.CloseComponent();
                 }
                 ));
-                __builder2.CloseComponent();
+                childBuilder.CloseComponent();
             }
             ));
-            __builder.CloseComponent();
+            builder.CloseComponent();
         }
-        __builder.CloseElement();
+        builder.CloseElement();
     }
 
     protected override void OnInitialized()

@@ -1,6 +1,6 @@
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.CompilerServices;
 using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
 
 namespace ZenlaNia.Core.ContentManagement.Client.Components.Molecules;
 
@@ -21,26 +21,26 @@ public class VelvodorPagination : ComponentBase
     /// </summary>
     private int _pageCount => PageSize > 0 ? (TotalItems + PageSize - 1) / PageSize : 0;
 
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        __builder.OpenElement(0, "div");
-        __builder.AddAttribute(1, "class", "velvodor-pagination");
+        builder.OpenElement(0, "div");
+        builder.AddAttribute(1, "class", "velvodor-pagination");
         for (var x = 0; x < _pageCount; x++)
         {
             // pageNum is copied per iteration so each click lambda captures its own value.
             var pageNum = x + 1;
-            __builder.OpenComponent<VelvodorButton>(2);
-            __builder.AddAttribute(3, "Small", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(true));
+            builder.OpenComponent<VelvodorButton>(2);
+            builder.AddAttribute(3, "Small", true);
             // Only the button whose zero-based index equals CurrentPage is drawn filled.
-            __builder.AddAttribute(4, "Outlined", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(x != CurrentPage));
-            __builder.AddAttribute(5, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => PageChanged.InvokeAsync(pageNum - 1))));
-            __builder.AddAttribute(6, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
-                __builder2.AddContent(7, pageNum);
+            builder.AddAttribute(4, "Outlined", x != CurrentPage);
+            builder.AddAttribute(5, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => PageChanged.InvokeAsync(pageNum - 1)));
+            builder.AddAttribute(6, "ChildContent", (RenderFragment)(childBuilder => {
+                childBuilder.AddContent(7, pageNum);
             }
             ));
-            __builder.CloseComponent();
+            builder.CloseComponent();
         }
-        __builder.CloseElement();
+        builder.CloseElement();
     }
 
     protected override void OnParametersSet()

@@ -27,96 +27,96 @@ public class ItemEditor : ComponentBase
     [Parameter]
     public Item Item { get; set; }
 
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        __builder.OpenComponent<EditForm>(0);
+        builder.OpenComponent<EditForm>(0);
         // EditForm takes the working copy as its model, so edits land in _configuration and not in
         // Item.
-        __builder.AddAttribute(1, "Model", _configuration);
-        __builder.AddAttribute(2, "ChildContent", (RenderFragment<EditContext>)(context => __builder2 =>
+        builder.AddAttribute(1, "Model", _configuration);
+        builder.AddAttribute(2, "ChildContent", (RenderFragment<EditContext>)(context => childBuilder =>
         {
-            __builder2.OpenElement(3, "div");
-            __builder2.AddAttribute(4, "class", "properties-list");
+            childBuilder.OpenElement(3, "div");
+            childBuilder.AddAttribute(4, "class", "properties-list");
 
-            __builder2.OpenElement(5, "div");
-            __builder2.AddAttribute(6, "class", "velvodor-property");
-            __builder2.OpenElement(7, "label");
-            __builder2.OpenComponent<VelvodorText>(8);
-            __builder2.AddAttribute(9, "Typography", Typography.Label);
-            __builder2.AddAttribute(10, "ChildContent", (RenderFragment)(__builder3 => __builder3.AddContent(11, "Name")));
-            __builder2.CloseComponent();
-            __builder2.AddMarkupContent(12, "\r\n                ");
-            __builder2.OpenComponent<InputText>(13);
-            __builder2.AddAttribute(14, "class", "velvodor-property__input");
-            __builder2.AddAttribute(15, "TValue", "string");
-            __builder2.AddAttribute(16, "Value", _configuration.Name);
-            __builder2.AddAttribute(17, "ValueChanged", EventCallback.Factory.Create<string>(this, value => _configuration.Name = value));
-            __builder2.AddAttribute(18, "ValueExpression", (Expression<Func<string>>)(() => _configuration.Name));
-            __builder2.CloseComponent();
-            __builder2.CloseElement();
-            __builder2.CloseElement();
-            __builder2.AddMarkupContent(19, "\r\n\r\n        ");
+            childBuilder.OpenElement(5, "div");
+            childBuilder.AddAttribute(6, "class", "velvodor-property");
+            childBuilder.OpenElement(7, "label");
+            childBuilder.OpenComponent<VelvodorText>(8);
+            childBuilder.AddAttribute(9, "Typography", Typography.Label);
+            childBuilder.AddAttribute(10, "ChildContent", (RenderFragment)(innerBuilder => innerBuilder.AddContent(11, "Name")));
+            childBuilder.CloseComponent();
+            childBuilder.AddMarkupContent(12, "\r\n                ");
+            childBuilder.OpenComponent<InputText>(13);
+            childBuilder.AddAttribute(14, "class", "velvodor-property__input");
+            childBuilder.AddAttribute(15, "TValue", "string");
+            childBuilder.AddAttribute(16, "Value", _configuration.Name);
+            childBuilder.AddAttribute(17, "ValueChanged", EventCallback.Factory.Create<string>(this, value => _configuration.Name = value));
+            childBuilder.AddAttribute(18, "ValueExpression", (Expression<Func<string>>)(() => _configuration.Name));
+            childBuilder.CloseComponent();
+            childBuilder.CloseElement();
+            childBuilder.CloseElement();
+            childBuilder.AddMarkupContent(19, "\r\n\r\n        ");
 
-            __builder2.OpenElement(20, "div");
-            __builder2.AddAttribute(21, "class", "velvodor-property");
-            __builder2.OpenElement(22, "label");
-            __builder2.OpenComponent<VelvodorText>(23);
-            __builder2.AddAttribute(24, "Typography", Typography.Label);
-            __builder2.AddAttribute(25, "ChildContent", (RenderFragment)(__builder3 => __builder3.AddContent(26, "Start Time")));
-            __builder2.CloseComponent();
-            __builder2.AddMarkupContent(27, "\r\n                ");
+            childBuilder.OpenElement(20, "div");
+            childBuilder.AddAttribute(21, "class", "velvodor-property");
+            childBuilder.OpenElement(22, "label");
+            childBuilder.OpenComponent<VelvodorText>(23);
+            childBuilder.AddAttribute(24, "Typography", Typography.Label);
+            childBuilder.AddAttribute(25, "ChildContent", (RenderFragment)(innerBuilder => innerBuilder.AddContent(26, "Start Time")));
+            childBuilder.CloseComponent();
+            childBuilder.AddMarkupContent(27, "\r\n                ");
             // A nullable DateTime lets an empty date field bind as null instead of failing to
             // parse.
-            __builder2.OpenComponent<InputDate<DateTime?>>(28);
-            __builder2.AddAttribute(29, "class", "velvodor-property__input");
-            __builder2.AddAttribute(30, "Type", InputDateType.DateTimeLocal);
-            __builder2.AddAttribute(31, "Value", _configuration.StartTime);
-            __builder2.AddAttribute(32, "ValueChanged", EventCallback.Factory.Create<DateTime?>(this, value => _configuration.StartTime = value));
-            __builder2.AddAttribute(33, "ValueExpression", (Expression<Func<DateTime?>>)(() => _configuration.StartTime));
-            __builder2.CloseComponent();
-            __builder2.CloseElement();
-            __builder2.CloseElement();
-            __builder2.AddMarkupContent(34, "\r\n\r\n        ");
+            childBuilder.OpenComponent<InputDate<DateTime?>>(28);
+            childBuilder.AddAttribute(29, "class", "velvodor-property__input");
+            childBuilder.AddAttribute(30, "Type", InputDateType.DateTimeLocal);
+            childBuilder.AddAttribute(31, "Value", _configuration.StartTime);
+            childBuilder.AddAttribute(32, "ValueChanged", EventCallback.Factory.Create<DateTime?>(this, value => _configuration.StartTime = value));
+            childBuilder.AddAttribute(33, "ValueExpression", (Expression<Func<DateTime?>>)(() => _configuration.StartTime));
+            childBuilder.CloseComponent();
+            childBuilder.CloseElement();
+            childBuilder.CloseElement();
+            childBuilder.AddMarkupContent(34, "\r\n\r\n        ");
 
-            __builder2.OpenElement(35, "div");
-            __builder2.AddAttribute(36, "class", "velvodor-property");
-            __builder2.OpenElement(37, "label");
-            __builder2.OpenComponent<VelvodorText>(38);
-            __builder2.AddAttribute(39, "Typography", Typography.Label);
-            __builder2.AddAttribute(40, "ChildContent", (RenderFragment)(__builder3 => __builder3.AddContent(41, "End Time")));
-            __builder2.CloseComponent();
-            __builder2.AddMarkupContent(42, "\r\n                ");
-            __builder2.OpenComponent<InputDate<DateTime?>>(43);
-            __builder2.AddAttribute(44, "class", "velvodor-property__input");
-            __builder2.AddAttribute(45, "Type", InputDateType.DateTimeLocal);
-            __builder2.AddAttribute(46, "Value", _configuration.EndTime);
-            __builder2.AddAttribute(47, "ValueChanged", EventCallback.Factory.Create<DateTime?>(this, value => _configuration.EndTime = value));
-            __builder2.AddAttribute(48, "ValueExpression", (Expression<Func<DateTime?>>)(() => _configuration.EndTime));
-            __builder2.CloseComponent();
-            __builder2.CloseElement();
-            __builder2.CloseElement();
-            __builder2.AddMarkupContent(49, "\r\n\r\n        ");
+            childBuilder.OpenElement(35, "div");
+            childBuilder.AddAttribute(36, "class", "velvodor-property");
+            childBuilder.OpenElement(37, "label");
+            childBuilder.OpenComponent<VelvodorText>(38);
+            childBuilder.AddAttribute(39, "Typography", Typography.Label);
+            childBuilder.AddAttribute(40, "ChildContent", (RenderFragment)(innerBuilder => innerBuilder.AddContent(41, "End Time")));
+            childBuilder.CloseComponent();
+            childBuilder.AddMarkupContent(42, "\r\n                ");
+            childBuilder.OpenComponent<InputDate<DateTime?>>(43);
+            childBuilder.AddAttribute(44, "class", "velvodor-property__input");
+            childBuilder.AddAttribute(45, "Type", InputDateType.DateTimeLocal);
+            childBuilder.AddAttribute(46, "Value", _configuration.EndTime);
+            childBuilder.AddAttribute(47, "ValueChanged", EventCallback.Factory.Create<DateTime?>(this, value => _configuration.EndTime = value));
+            childBuilder.AddAttribute(48, "ValueExpression", (Expression<Func<DateTime?>>)(() => _configuration.EndTime));
+            childBuilder.CloseComponent();
+            childBuilder.CloseElement();
+            childBuilder.CloseElement();
+            childBuilder.AddMarkupContent(49, "\r\n\r\n        ");
 
             // Groups is passed by reference. A selector that mutates the list in place would
             // therefore change Item.Groups before Apply, since the copy shares the same list.
-            __builder2.OpenComponent<TagSelector<string>>(50);
+            childBuilder.OpenComponent<TagSelector<string>>(50);
             // Every search term goes to the API through Search, which returns the matching group
             // names.
-            __builder2.AddAttribute(51, "Search", new Func<string, Task<List<string>>>(Search));
-            __builder2.AddAttribute(52, "Label", "Experience Groups");
-            __builder2.AddAttribute(53, "Value", _configuration.Groups);
-            __builder2.AddAttribute(54, "ValueChanged", EventCallback.Factory.Create<List<string>>(this, value => _configuration.Groups = value));
-            __builder2.CloseComponent();
-            __builder2.AddMarkupContent(55, "\r\n\r\n\r\n        ");
+            childBuilder.AddAttribute(51, "Search", new Func<string, Task<List<string>>>(Search));
+            childBuilder.AddAttribute(52, "Label", "Experience Groups");
+            childBuilder.AddAttribute(53, "Value", _configuration.Groups);
+            childBuilder.AddAttribute(54, "ValueChanged", EventCallback.Factory.Create<List<string>>(this, value => _configuration.Groups = value));
+            childBuilder.CloseComponent();
+            childBuilder.AddMarkupContent(55, "\r\n\r\n\r\n        ");
 
-            __builder2.OpenComponent<VelvodorButton>(56);
-            __builder2.AddAttribute(57, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, ApplyChanges));
-            __builder2.AddAttribute(58, "ChildContent", (RenderFragment)(__builder3 => __builder3.AddContent(59, "Apply Changes")));
-            __builder2.CloseComponent();
+            childBuilder.OpenComponent<VelvodorButton>(56);
+            childBuilder.AddAttribute(57, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, ApplyChanges));
+            childBuilder.AddAttribute(58, "ChildContent", (RenderFragment)(innerBuilder => innerBuilder.AddContent(59, "Apply Changes")));
+            childBuilder.CloseComponent();
 
-            __builder2.CloseElement();
+            childBuilder.CloseElement();
         }));
-        __builder.CloseComponent();
+        builder.CloseComponent();
     }
 
     /// <summary>

@@ -29,30 +29,30 @@ public class PropertyEditorNew : ComponentBase
     [Inject]
     private IEnumerable<IRenderPropertyHandler> _propertyHandlers { get; set; }
 
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         if (_propertyHandler != null)
         {
             // The handler receives the raw Value plus getter and setter delegates. GetValue and
             // SetValue resolve dictionary-backed values by property name.
-            __builder.AddContent(0, _propertyHandler.Render(Property, Value, new Func<object>(GetValue), new Action<object>(SetValue)));
+            builder.AddContent(0, _propertyHandler.Render(Property, Value, new Func<object>(GetValue), new Action<object>(SetValue)));
             return;
         }
 
-        __builder.OpenElement(1, "div");
-        __builder.AddAttribute(2, "class", "velvodor-property");
-        __builder.OpenElement(3, "label");
-        __builder.AddContent(4, Property.Name.Humanize(LetterCasing.Title));
-        __builder.CloseElement();
-        __builder.AddMarkupContent(5, "\r\n        ");
-        __builder.OpenElement(6, "p");
-        __builder.AddContent(7, "No handler registered for '");
-        __builder.AddContent(8, (object)Property.Type);
-        __builder.AddContent(9, "' of '");
-        __builder.AddContent(10, (object)Property.ValueType);
-        __builder.AddContent(11, "'");
-        __builder.CloseElement();
-        __builder.CloseElement();
+        builder.OpenElement(1, "div");
+        builder.AddAttribute(2, "class", "velvodor-property");
+        builder.OpenElement(3, "label");
+        builder.AddContent(4, Property.Name.Humanize(LetterCasing.Title));
+        builder.CloseElement();
+        builder.AddMarkupContent(5, "\r\n        ");
+        builder.OpenElement(6, "p");
+        builder.AddContent(7, "No handler registered for '");
+        builder.AddContent(8, (object)Property.Type);
+        builder.AddContent(9, "' of '");
+        builder.AddContent(10, (object)Property.ValueType);
+        builder.AddContent(11, "'");
+        builder.CloseElement();
+        builder.CloseElement();
     }
 
     private object GetValue()
