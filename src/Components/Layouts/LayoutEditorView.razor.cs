@@ -97,8 +97,7 @@ public class LayoutEditorView : ComponentBase, IDisposable
         // Dispose removes this handler.
         _layoutEditorService.LayoutConfigurationChanged += LayoutConfigurationChanged;
 
-        var module = await _jsRuntime.InvokeAsync<IJSObjectReference>("import", "/_content/ZenlaNia.Core.ContentManagement.Client/Components/Layouts/LayoutEditorView.razor.js");
-        _script = module;
+        _script = await _jsRuntime.InvokeAsync<IJSObjectReference>("import", "/_content/ZenlaNia.Core.ContentManagement.Client/Components/Layouts/LayoutEditorView.razor.js");
 
         await base.OnInitializedAsync();
     }
@@ -126,7 +125,7 @@ public class LayoutEditorView : ComponentBase, IDisposable
         }
             
         // A LayoutId that matches nothing leaves _activeLayout null, so the loader is shown again.
-        SetLayout(_activeLayout = configuration.Layouts.FirstOrDefault(l => l.Id == LayoutId.Value));
+        SetLayout(configuration.Layouts.FirstOrDefault(l => l.Id == LayoutId.Value));
     }
 
     private void CloseLayout()

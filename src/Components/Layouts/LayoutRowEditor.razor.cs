@@ -857,14 +857,13 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts
 
                 TransferContainer? transfer = (_layoutEditorService.GetPayload() as TransferContainer)!;
 
-                LayoutContainer container1 = container;
                 // The target's span is saved before it is overwritten, so the two containers can
                 // swap grid spans.
                 byte oldValueStart = container.GridColumnStart;
                 byte oldValueEnd = container.GridColumnEnd;
 
-                container1.GridColumnStart = transfer.TransferringContainer.GridColumnStart;
-                container1.GridColumnEnd = transfer.TransferringContainer.GridColumnEnd;
+                container.GridColumnStart = transfer.TransferringContainer.GridColumnStart;
+                container.GridColumnEnd = transfer.TransferringContainer.GridColumnEnd;
                 transfer.TransferringContainer.GridColumnStart = oldValueStart;
                 transfer.TransferringContainer.GridColumnEnd = oldValueEnd;
 
@@ -873,11 +872,11 @@ namespace ZenlaNia.Core.ContentManagement.Client.Components.Layouts
                 int index1 = Row.Containers.IndexOf(container);
                 int index2 = transfer.TransferringRow.Containers.IndexOf(transfer.TransferringContainer);
                 Row.Containers[index1] = transfer.TransferringContainer;
-                transfer.TransferringRow.Containers[index2] = container1;
+                transfer.TransferringRow.Containers[index2] = container;
                 _contentManagementEditingService!.ContentUpdateEvent.Invoke(this, new ContentUpdateEvent
                 {
                     Id = container.Id,
-                    Message = $"Swapped containers."
+                    Message = "Swapped containers."
                 });
                 RecalculateRow();
             }

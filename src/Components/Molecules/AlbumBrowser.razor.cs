@@ -21,13 +21,12 @@ public partial class AlbumBrowser
     /// </summary>
     private async void NavigateToAlbum(AlbumInfo info)
     {
-        var result = await _imagesManagement.ListImages(info.Id, new PagedListRequest
+        _images = await _imagesManagement.ListImages(info.Id, new PagedListRequest
         {
             Skip = 0,
             Take = 8            
         });
 
-        _images = result;
         // The title is updated through the modal instance, which rebuilds the provider's request
         // with the new title.
         Instance!.SetTitle($"Album - {info.Name}");
@@ -52,7 +51,7 @@ public partial class AlbumBrowser
         // The selection is cleared so Done cannot return an image from an album that is no longer
         // open.
         _selectedImage = null;
-        Instance!.SetTitle($"Album Browser");
+        Instance!.SetTitle("Album Browser");
         StateHasChanged();
     }
 
@@ -60,24 +59,22 @@ public partial class AlbumBrowser
     {
         // page is zero-based from VelvodorPagination: page 2 skips 16 and takes 8, giving items 16 to
         // 23.
-        var result = await _imagesManagement.ListImages(_selectedAlbum!.Id, new PagedListRequest
+        _images = await _imagesManagement.ListImages(_selectedAlbum!.Id, new PagedListRequest
         {
             Skip = 8 * page,
             Take = 8      
         });
 
-        _images = result;
         StateHasChanged();
     }
     
     private async void UpdateAlbumPage(int page)
     {
-        var result = await _imagesManagement.ListAlbums(new PagedListRequest
+        _albums = await _imagesManagement.ListAlbums(new PagedListRequest
         {
             Skip = 8 * page,
             Take = 8
         });
-        _albums = result;
         StateHasChanged();
     }
 
@@ -96,14 +93,13 @@ public partial class AlbumBrowser
 
     protected override async Task OnInitializedAsync()
     {
-        var result = await _imagesManagement.ListAlbums(new PagedListRequest
+        // The first render happens before this completes, with _albums null, so only the actions
+        // show until it finishes.
+        _albums = await _imagesManagement.ListAlbums(new PagedListRequest
         {
             Skip = 0,
             Take = 8
         });
-        // The first render happens before this completes, with _albums null, so only the actions
-        // show until it finishes.
-        _albums = result;
         await base.OnInitializedAsync();
     }
 }

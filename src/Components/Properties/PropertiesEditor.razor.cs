@@ -127,7 +127,7 @@ public class PropertiesEditor : ComponentBase
             builder.CloseComponent();
 
             builder.OpenComponent<VelvodorButton>(30);
-            builder.AddAttribute(31, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, (Func<Task>)Save));
+            builder.AddAttribute(31, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Save));
             builder.AddAttribute(32, "ChildContent", (RenderFragment)(childBuilder =>
             {
                 childBuilder.AddContent(33, "Save");
@@ -323,11 +323,11 @@ public class PropertiesEditor : ComponentBase
         
         // A slot that carries its own service reloads itself; otherwise the render service fetches
         // the slot again with its second argument set to true.
-        if (ContentSlot != null! && ContentSlot.ContentSlotService != null)
+        if (ContentSlot != null && ContentSlot.ContentSlotService != null)
         {
             ContentSlot.Reload();
         }
-        else if(ContentSlot != null!)
+        else if(ContentSlot != null)
         {
             await _slotService.Get(ContentSlot.ContentKey, true);
         }

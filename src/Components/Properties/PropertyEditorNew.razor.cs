@@ -35,7 +35,7 @@ public class PropertyEditorNew : ComponentBase
         {
             // The handler receives the raw Value plus getter and setter delegates. GetValue and
             // SetValue resolve dictionary-backed values by property name.
-            builder.AddContent(0, _propertyHandler.Render(Property, Value, new Func<object>(GetValue), new Action<object>(SetValue)));
+            builder.AddContent(0, _propertyHandler.Render(Property, Value, GetValue, SetValue));
             return;
         }
 
@@ -47,9 +47,9 @@ public class PropertyEditorNew : ComponentBase
         builder.AddMarkupContent(5, "\r\n        ");
         builder.OpenElement(6, "p");
         builder.AddContent(7, "No handler registered for '");
-        builder.AddContent(8, (object)Property.Type);
+        builder.AddContent(8, Property.Type);
         builder.AddContent(9, "' of '");
-        builder.AddContent(10, (object)Property.ValueType);
+        builder.AddContent(10, Property.ValueType);
         builder.AddContent(11, "'");
         builder.CloseElement();
         builder.CloseElement();
